@@ -797,7 +797,7 @@ namespace sincronizador_xml_nfe
         }
 
         /// <summary>
-        /// Builds consStatServ without validation. Only NFeStatusServico sets xServ; other
+        /// Builds consStatServ without validation. Only STATUS sets xServ; other
         /// servicoConsulta values produce an empty xServ.
         /// </summary>
         private XmlDocument montaXMLConsultaStatusServicoPrivate(int ambiente, string codigoUF, TiposConsultaStatusServioNFE servicoConsulta, ServicosNFE servicoN, string versaoSchema)
@@ -828,7 +828,7 @@ namespace sincronizador_xml_nfe
             string serv = "";
             switch (servicoConsulta)
             {
-                case TiposConsultaStatusServioNFE.NFeStatusServico:
+                case TiposConsultaStatusServioNFE.STATUS:
                     serv = "STATUS";
                     break;
             }

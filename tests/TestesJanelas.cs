@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace sincronizador_xml_nfe.Tests
+{
+    [Collection("Aplicacao")]
+    public class TestesJanelas : IDisposable
+    {
+        private readonly string arquivo = AppDomain.CurrentDomain.BaseDirectory + "configuracoes_sincronizador.xml";
+        private readonly string original;
+
+        public TestesJanelas(AmbienteTestes ambiente)
+        {
+            original = File.ReadAllText(arquivo);
+            File.WriteAllText(arquivo, "<?xml version=\"1.0\"?><configuracoes><idOrganizacao>7</idOrganizacao><idFilial>3</idFilial><certificado>CN=Teste</certificado></configuracoes>");
+        }
+
+        public void Dispose()
+        {
+            File.WriteAllText(arquivo, original);
+        }
+
+        public static T Controle<T>(Control janela, string nome) where T : Control
+        {
+            return (T)janela.Controls.Find(nome, true)[0];
+        }
+
+        /// <summary>
+        /// Runs acao on the named window once the modal loop that shows it is idle.
+        /// </summary>
+        public static void NaJanela(string nome, Action<Form> acao)
+        {
+            EventHandler aoFicarOcioso = null;
+            aoFicarOcioso = (s, e) =>
+            {
+                Form janela = Application.OpenForms[nome];
+                if (janela == null) return;
+                Application.Idle -= aoFicarOcioso;
+                acao(janela);
+            };
+            Application.Idle += aoFicarOcioso;
+        }
+
+        [Fact]
+        public void PrincipalCarregaEMostraConfiguracoes()
+        {
+            using (principal janela = new principal())
+            {
+                Assert.Equal(AppDomain.CurrentDomain.BaseDirectory, janela.caminhoBaseAPP);
+                Assert.Equal("CN=Teste", janela.certificado);
+                Assert.Equal("7", Controle<Label>(janela, "lblValorOrganizacao").Text);
+                Assert.Equal("3", Controle<Label>(janela, "lblValorFilial").Text);
+            }
+        }
+
+        [Fact]
+        public void ConfiguracoesAbreComValoresESalvarRecarregaPrincipal()
+        {
+            using (principal janela = new principal())
+            {
+                janela.Show();
+                string organizacaoLida = null;
+                NaJanela("frm_configuracoes", f =>
+                {
+                    organizacaoLida = Controle<TextBox>(f, "textIdOrganizacao").Text;
+                    Controle<TextBox>(f, "textIdOrganizacao").Text = "12";
+                    Controle<TextBox>(f, "textCertificado").Text = "CN=Nova";
+                    Controle<Button>(f, "btSalvar").PerformClick();
+                });
+                Controle<Button>(janela, "btConfiguracoes").PerformClick();
+
+                Assert.Equal("7", organizacaoLida);
+                Assert.Contains("<idOrganizacao>12</idOrganizacao>", File.ReadAllText(arquivo));
+                Assert.Equal("CN=Nova", janela.certificado);
+                Assert.Equal("12", Controle<Label>(janela, "lblValorOrganizacao").Text);
+            }
+        }
+
+        [Fact]
+        public void ConsultaStatusServicoPoeSTATUSEmXServ()
+        {
+            invocaServicosNFE consumir = new invocaServicosNFE();
+            System.Xml.XmlDocument xml = consumir.montaXMLConsultaStatusServico(1, "35", TiposConsultaStatusServioNFE.STATUS, ServicosNFE.NfeStatusServico, "4.00");
+            Assert.Equal("STATUS", xml.GetElementsByTagName("xServ")[0].InnerText);
+            Assert.Equal("35", xml.GetElementsByTagName("cUF")[0].InnerText);
+        }
+
+        [Fact]
+        public void ClienteDoWebServiceUsaEnderecoDoAppConfig()
+        {
+            ServiceReferenceNFE.nfe_wsSoapClient cliente = new ServiceReferenceNFE.nfe_wsSoapClient();
+            Assert.Equal("localhost", cliente.Endpoint.Address.Uri.Host);
+        }
+    }
+}
