@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Xunit;
 
@@ -12,18 +15,50 @@ namespace sincronizador_xml_nfe.Tests
 
     /// <summary>
     /// The test domain as the program sees itself: the application folder ends with its
-    /// separator, as it does when the exe is started (Mono's test domain leaves it off).
+    /// separator, as it does when the exe is started (Mono's test domain leaves it off). The
+    /// test certificate is in the user's store and the SEFAZ stand-in serves this folder.
     /// </summary>
-    public class AmbienteTestes
+    public class AmbienteTestes : IDisposable
     {
+        public readonly string subjectCertificado;
+        private readonly Process sefaz;
+
         public AmbienteTestes()
         {
             string pasta = AppDomain.CurrentDomain.BaseDirectory;
             if (!pasta.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
                 PropertyInfo setup = typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance);
-                ((AppDomainSetup)setup.GetValue(AppDomain.CurrentDomain)).ApplicationBase = pasta + Path.DirectorySeparatorChar;
+                pasta += Path.DirectorySeparatorChar;
+                ((AppDomainSetup)setup.GetValue(AppDomain.CurrentDomain)).ApplicationBase = pasta;
             }
+
+            subjectCertificado = Executa("bash", "\"" + pasta + "certificado.sh\"", false).StandardOutput.ReadToEnd().Trim();
+
+            TcpListener livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            int porta = ((IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+            sefaz = Executa("mono", "\"" + pasta + "sefaz.exe\" \"" + pasta + "\" " + porta, true);
+            sefaz.StandardOutput.ReadLine();
+        }
+
+        private static Process Executa(string programa, string argumentos, bool continua)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(programa, argumentos);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            Process processo = Process.Start(info);
+            if (!continua)
+            {
+                processo.WaitForExit();
+            }
+            return processo;
+        }
+
+        public void Dispose()
+        {
+            sefaz.Kill();
         }
     }
 }

@@ -89,11 +89,28 @@ namespace sincronizador_xml_nfe.Tests
             Assert.Equal("35", xml.GetElementsByTagName("cUF")[0].InnerText);
         }
 
+        /// <summary>
+        /// In a domain of its own, as a program starts: once Mono's SOAP client has run in a
+        /// domain, its web configuration hides app.config from WCF there.
+        /// </summary>
         [Fact]
         public void ClienteDoWebServiceUsaEnderecoDoAppConfig()
         {
-            ServiceReferenceNFE.nfe_wsSoapClient cliente = new ServiceReferenceNFE.nfe_wsSoapClient();
-            Assert.Equal("localhost", cliente.Endpoint.Address.Uri.Host);
+            AppDomain dominio = AppDomain.CreateDomain("cliente", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                dominio.DoCallBack(LeEnderecoDoCliente);
+                Assert.Equal("localhost", dominio.GetData("host"));
+            }
+            finally
+            {
+                AppDomain.Unload(dominio);
+            }
+        }
+
+        private static void LeEnderecoDoCliente()
+        {
+            AppDomain.CurrentDomain.SetData("host", new ServiceReferenceNFE.nfe_wsSoapClient().Endpoint.Address.Uri.Host);
         }
     }
 }
