@@ -12,9 +12,11 @@ namespace sincronizador_xml_nfe.Tests
     {
         private readonly string arquivo = AppDomain.CurrentDomain.BaseDirectory + "configuracoes_sincronizador.xml";
         private readonly string original;
+        private readonly AmbienteTestes ambiente;
 
         public TestesJanelas(AmbienteTestes ambiente)
         {
+            this.ambiente = ambiente;
             original = File.ReadAllText(arquivo);
             File.WriteAllText(arquivo, "<?xml version=\"1.0\"?><configuracoes><idOrganizacao>7</idOrganizacao><idFilial>3</idFilial><certificado>CN=Teste</certificado></configuracoes>");
         }
@@ -77,6 +79,35 @@ namespace sincronizador_xml_nfe.Tests
                 Assert.Contains("<idOrganizacao>12</idOrganizacao>", File.ReadAllText(arquivo));
                 Assert.Equal("CN=Nova", janela.certificado);
                 Assert.Equal("12", Controle<Label>(janela, "lblValorOrganizacao").Text);
+            }
+        }
+
+        [Fact]
+        public void SelecionarCertificadoPreencheComOEscolhidoECancelarMantem()
+        {
+            using (principal janela = new principal())
+            {
+                janela.Show();
+                using (frm_configuracoes configuracoes = new frm_configuracoes())
+                {
+                    configuracoes.Show();
+                    TextBox campo = Controle<TextBox>(configuracoes, "textCertificado");
+                    NaJanela("X509Certificate2UI", dialogo =>
+                    {
+                        foreach (ListViewItem item in Controle<ListView>(dialogo, "lista").Items)
+                        {
+                            item.Selected = item.Text == ambiente.subjectCertificado;
+                        }
+                        Controle<Button>(dialogo, "btOK").PerformClick();
+                    });
+                    Controle<Button>(configuracoes, "btSelecionaCertificado").PerformClick();
+                    Assert.Equal(ambiente.subjectCertificado, campo.Text);
+
+                    campo.Text = "CN=Anterior";
+                    NaJanela("X509Certificate2UI", dialogo => Controle<Button>(dialogo, "btCancelar").PerformClick());
+                    Controle<Button>(configuracoes, "btSelecionaCertificado").PerformClick();
+                    Assert.Equal("CN=Anterior", campo.Text);
+                }
             }
         }
 
