@@ -68,9 +68,20 @@ namespace sincronizador_xml_nfe
             throw new ArgumentException("Classe " + nomeClasse + " não existe no WSDL");
         }
 
+        /// <summary>
+        /// Sets the member by name, whether the importer made it a field or a property.
+        /// </summary>
         public void SetProp(object objeto, string nome, object valor)
         {
-            objeto.GetType().GetField(nome).SetValue(objeto, valor);
+            FieldInfo campo = objeto.GetType().GetField(nome);
+            if (campo != null)
+            {
+                campo.SetValue(objeto, valor);
+            }
+            else
+            {
+                objeto.GetType().GetProperty(nome).SetValue(objeto, valor, null);
+            }
         }
 
         /// <summary>

@@ -1,13 +1,15 @@
 /*
- * Stand-in for SEFAZ's web services (NF-e 4.00), so that the program can be run and tested on
+ * Stand-in for SEFAZ's web services (NF-e 4.00, CT-e and MDF-e 3.00), so that the program can be run and tested on
  * this machine: it is not SEFAZ, and holds nothing but what it receives while it runs.
  *
  *   mono sefaz.exe <application folder> [port]
  *
  * serves SOAP 1.2 on 127.0.0.1 and writes into the application folder the WSDL files that
  * describe it, at the paths the program builds (WS_SEFAZ\<folder of the UF>\4.00\, under the
- * names WS_SEFAZ\WSNFE_4.00.xml gives). Each endpoint's address tells it its UF folder and
- * environment. Replies are computed from the messages, in the layouts of the NF-e manual.
+ * names WS_SEFAZ\WSNFE_4.00.xml gives; CTE\<PRODUCAO|HOMOLOGACAO>\<UF>\ and
+ * MDFE\<PRODUCAO|HOMOLOGACAO>\RS\). Each endpoint's address tells it its UF folder and
+ * environment. Replies are computed from the messages (and the CT-e and MDF-e SOAP header), in
+ * the layouts of the NF-e, CT-e and MDF-e manuals.
  */
 using System;
 using System.Collections.Generic;
@@ -23,6 +25,8 @@ namespace sefaz
     {
         static readonly XNamespace soap = "http://www.w3.org/2003/05/soap-envelope";
         static readonly XNamespace nfe = "http://www.portalfiscal.inf.br/nfe";
+        static readonly XNamespace cte = "http://www.portalfiscal.inf.br/cte";
+        static readonly XNamespace mdfe = "http://www.portalfiscal.inf.br/mdfe";
         const string verAplic = "SEFAZ_STAND_IN_1.0";
 
         // NF-e folders (UF.WsSefaz) and the UF codes each one serves.
@@ -44,6 +48,25 @@ namespace sefaz
             { "NfeConsultaCadastro", new[] { "CadConsultaCadastro4", "consultaCadastro" } },
         };
 
+        // CT-e UFs (UF.SiglaUF) with their codes; MDF-e is served by RS alone.
+        static readonly Dictionary<string, string> ufsCTe = new Dictionary<string, string> { { "SP", "35" }, { "RJ", "33" } };
+
+        // WSDL file of the CT-e and MDF-e services: service class and operation.
+        static readonly Dictionary<string, string[]> servicosCTe = new Dictionary<string, string[]>
+        {
+            { "cteRecepcao.asmx", new[] { "CteRecepcao", "cteRecepcaoLote" } },
+            { "cteRetRecepcao.asmx", new[] { "CteRetRecepcao", "cteRetRecepcao" } },
+            { "cteConsulta.asmx", new[] { "CteConsulta", "cteConsultaCT" } },
+            { "cteRecepcaoEvento.asmx", new[] { "CteRecepcaoEvento", "cteRecepcaoEvento" } },
+        };
+        static readonly Dictionary<string, string[]> servicosMDFe = new Dictionary<string, string[]>
+        {
+            { "MDFeRecepcao.asmx", new[] { "MDFeRecepcao", "mdfeRecepcaoLote" } },
+            { "MDFeRetRecepcao.asmx", new[] { "MDFeRetRecepcao", "mdfeRetRecepcao" } },
+            { "MDFeConsulta.asmx", new[] { "MDFeConsulta", "mdfeConsultaMDF" } },
+            { "MDFeRecepcaoEvento.asmx", new[] { "MDFeRecepcaoEvento", "mdfeRecepcaoEvento" } },
+        };
+
         // What was received: the keys of each receipt, the status of each key, the events.
         static readonly Dictionary<string, List<string>> lotes = new Dictionary<string, List<string>>();
         static readonly Dictionary<string, string> situacao = new Dictionary<string, string>();
@@ -55,6 +78,15 @@ namespace sefaz
             string pasta = args[0];
             string endereco = "http://127.0.0.1:" + (args.Length > 1 ? args[1] : "8450") + "/";
             EscreveWsdlNFe(pasta, endereco);
+            foreach (string ambiente in new[] { "PRODUCAO", "HOMOLOGACAO" })
+            {
+                string tpAmb = ambiente == "PRODUCAO" ? "1" : "2";
+                foreach (string uf in ufsCTe.Keys)
+                {
+                    EscreveWsdl3(Path.Combine(pasta, "CTE", ambiente, uf), endereco + "cte/" + uf + "/" + tpAmb + "/", "cte", servicosCTe);
+                }
+                EscreveWsdl3(Path.Combine(pasta, "MDFE", ambiente, "RS"), endereco + "mdfe/RS/" + tpAmb + "/", "mdfe", servicosMDFe);
+            }
 
             HttpListener servidor = new HttpListener();
             servidor.Prefixes.Add(endereco);
@@ -82,6 +114,15 @@ namespace sefaz
                             Wsdl("http://www.portalfiscal.inf.br/nfe/wsdl/" + classeOperacao[0], classeOperacao[0], classeOperacao[1], "nfeDadosMsg", "nfeResultMsg", null, url));
                     }
                 }
+            }
+        }
+
+        static void EscreveWsdl3(string pasta, string endereco, string tipo, Dictionary<string, string[]> servicos)
+        {
+            foreach (KeyValuePair<string, string[]> servico in servicos)
+            {
+                EscreveArquivo(Path.Combine(pasta, servico.Key), Wsdl("http://www.portalfiscal.inf.br/" + tipo + "/wsdl/" + servico.Value[0], servico.Value[0], servico.Value[1],
+                    tipo + "DadosMsg", servico.Value[1] + "Result", tipo + "CabecMsg", endereco + servico.Value[0]));
             }
         }
 
@@ -124,7 +165,7 @@ namespace sefaz
         }
 
         /// <summary>
-        /// One request: /nfe/&lt;UF folder&gt;/&lt;environment&gt;/&lt;service class&gt;. The reply
+        /// One request: /&lt;nfe|cte|mdfe&gt;/&lt;UF folder&gt;/&lt;environment&gt;/&lt;service class&gt;. The reply
         /// document goes back in the WSDL's result element; a message it does not know, a SOAP fault.
         /// </summary>
         static void Atende(HttpListenerContext contexto)
@@ -136,8 +177,19 @@ namespace sefaz
                 XDocument envelope = XDocument.Load(contexto.Request.InputStream);
                 XElement corpo = envelope.Root.Element(soap + "Body").Elements().First();
                 XElement mensagem = corpo.Elements().First();
-                XElement retorno = RespondeNFe(partes[1], partes[2], mensagem);
-                resposta = new XElement(corpo.Name.Namespace + "nfeResultMsg", retorno);
+                XElement retorno;
+                string resultado = "nfeResultMsg";
+                if (partes[0] == "nfe")
+                {
+                    retorno = RespondeNFe(partes[1], partes[2], mensagem);
+                }
+                else
+                {
+                    XElement cabecalho = envelope.Root.Element(soap + "Header").Elements().First();
+                    retorno = Responde3(partes[0] == "cte" ? cte : mdfe, partes[2], cabecalho, mensagem);
+                    resultado = (partes[0] == "cte" ? servicosCTe : servicosMDFe).Values.First(v => v[0] == partes[3])[1] + "Result";
+                }
+                resposta = new XElement(corpo.Name.Namespace + resultado, retorno);
                 contexto.Response.StatusCode = 200;
             }
             catch (Exception ex)
@@ -232,6 +284,46 @@ namespace sefaz
                         mensagem.Descendants(nfe + "infEvento").Select(inf => RegistraEvento(inf, ambiente, cUF)).ToList());
             }
             throw new InvalidOperationException("Mensagem nao suportada: " + mensagem.Name.LocalName);
+        }
+
+        /// <summary>
+        /// CT-e and MDF-e 3.00: a lot (enviCTe, enviMDFe) gets 103 and a receipt; its query
+        /// (consReciCTe, consReciMDFe) 104 with one authorization a document, 106 for an unknown
+        /// receipt; 239 when the header's versaoDados differs from the message's versao.
+        /// </summary>
+        static XElement Responde3(XNamespace ns, string ambiente, XElement cabecalho, XElement mensagem)
+        {
+            string documento = ns == cte ? "CTe" : "MDFe", infDocumento = ns == cte ? "infCte" : "infMDFe";
+            string tipo = mensagem.Name.LocalName;
+            string nomeRetorno = tipo == "envi" + documento ? (ns == cte ? "retEnviCte" : "retEnviMDFe") : tipo == "consReci" + documento ? "retConsReci" + documento : null;
+            if (nomeRetorno == null)
+            {
+                throw new InvalidOperationException("Mensagem nao suportada: " + tipo);
+            }
+            string cUF = Valor(cabecalho, cabecalho.Name.Namespace, "cUF");
+            XElement retorno = E(ns, nomeRetorno, new XAttribute("versao", "3.00"), E(ns, "tpAmb", ambiente));
+            if (Valor(cabecalho, cabecalho.Name.Namespace, "versaoDados") != (string)mensagem.Attribute("versao"))
+            {
+                retorno.Add(E(ns, "cUF", cUF), E(ns, "verAplic", verAplic), E(ns, "cStat", "239"), E(ns, "xMotivo", "Rejeicao: Cabecalho - Versao do arquivo XML nao suportada"));
+            }
+            else if (nomeRetorno.StartsWith("retEnvi"))
+            {
+                string nRec = Numero();
+                lotes[nRec] = mensagem.Descendants(ns + infDocumento).Select(i => ((string)i.Attribute("Id")).Substring(documento.Length)).ToList();
+                retorno.Add(E(ns, "cUF", cUF), E(ns, "verAplic", verAplic), E(ns, "cStat", "103"), E(ns, "xMotivo", "Lote recebido com sucesso"),
+                    E(ns, "infRec", E(ns, "nRec", nRec), E(ns, "dhRecbto", Agora()), E(ns, "tMed", "1")));
+            }
+            else
+            {
+                string nRec = Valor(mensagem, ns, "nRec");
+                bool conhecido = lotes.ContainsKey(nRec);
+                retorno.Add(E(ns, "verAplic", verAplic), E(ns, "nRec", nRec), E(ns, "cStat", conhecido ? "104" : "106"),
+                    E(ns, "xMotivo", conhecido ? "Lote processado" : "Rejeicao: Lote nao localizado"), E(ns, "cUF", cUF),
+                    conhecido ? lotes[nRec].Select(chave => E(ns, "prot" + documento, new XAttribute("versao", "3.00"), E(ns, "infProt",
+                        E(ns, "tpAmb", ambiente), E(ns, "verAplic", verAplic), E(ns, "ch" + documento, chave), E(ns, "dhRecbto", Agora()),
+                        E(ns, "nProt", Numero()), E(ns, "cStat", "100"), E(ns, "xMotivo", "Autorizado o uso do " + (ns == cte ? "CT-e" : "MDF-e"))))) : null);
+            }
+            return retorno;
         }
 
         /// <summary>
