@@ -26,7 +26,7 @@ namespace sincronizador_xml_nfe.Tests
             File.WriteAllText(arquivo, original);
         }
 
-        public static T Controle<T>(Control janela, string nome) where T : Control
+        internal static T Controle<T>(Control janela, string nome) where T : Control
         {
             return (T)janela.Controls.Find(nome, true)[0];
         }
@@ -34,7 +34,7 @@ namespace sincronizador_xml_nfe.Tests
         /// <summary>
         /// Runs acao on the named window once the modal loop that shows it is idle.
         /// </summary>
-        public static void NaJanela(string nome, Action<Form> acao)
+        internal static void NaJanela(string nome, Action<Form> acao)
         {
             EventHandler aoFicarOcioso = null;
             aoFicarOcioso = (s, e) =>
@@ -79,6 +79,24 @@ namespace sincronizador_xml_nfe.Tests
                 Assert.Contains("<idOrganizacao>12</idOrganizacao>", File.ReadAllText(arquivo));
                 Assert.Equal("CN=Nova", janela.certificado);
                 Assert.Equal("12", Controle<Label>(janela, "lblValorOrganizacao").Text);
+            }
+        }
+
+        [Fact]
+        public void ConfiguracoesFecharNaoGrava()
+        {
+            using (principal janela = new principal())
+            {
+                janela.Show();
+                NaJanela("frm_configuracoes", f =>
+                {
+                    Controle<TextBox>(f, "textIdOrganizacao").Text = "99";
+                    Controle<Button>(f, "btFechar").PerformClick();
+                });
+                Controle<Button>(janela, "btConfiguracoes").PerformClick();
+
+                Assert.Null(Application.OpenForms["frm_configuracoes"]);
+                Assert.Contains("<idOrganizacao>7</idOrganizacao>", File.ReadAllText(arquivo));
             }
         }
 
