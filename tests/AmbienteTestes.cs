@@ -33,27 +33,22 @@ namespace sincronizador_xml_nfe.Tests
                 ((AppDomainSetup)setup.GetValue(AppDomain.CurrentDomain)).ApplicationBase = pasta;
             }
 
-            subjectCertificado = Executa("bash", "\"" + pasta + "certificado.sh\"", false).StandardOutput.ReadToEnd().Trim();
+            subjectCertificado = Executa("bash", "\"" + pasta + "certificado.sh\"").StandardOutput.ReadToEnd().Trim();
 
             TcpListener livre = new TcpListener(IPAddress.Loopback, 0);
             livre.Start();
             int porta = ((IPEndPoint)livre.LocalEndpoint).Port;
             livre.Stop();
-            sefaz = Executa("mono", "\"" + pasta + "sefaz.exe\" \"" + pasta + "\" " + porta, true);
+            sefaz = Executa("mono", "\"" + pasta + "sefaz.exe\" \"" + pasta + "\" " + porta);
             sefaz.StandardOutput.ReadLine();
         }
 
-        private static Process Executa(string programa, string argumentos, bool continua)
+        private static Process Executa(string programa, string argumentos)
         {
             ProcessStartInfo info = new ProcessStartInfo(programa, argumentos);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
-            Process processo = Process.Start(info);
-            if (!continua)
-            {
-                processo.WaitForExit();
-            }
-            return processo;
+            return Process.Start(info);
         }
 
         public void Dispose()
