@@ -43,7 +43,7 @@ namespace sincronizador_xml_nfe.Tests
             sefaz.StandardOutput.ReadLine();
         }
 
-        private static Process Executa(string programa, string argumentos)
+        internal static Process Executa(string programa, string argumentos)
         {
             ProcessStartInfo info = new ProcessStartInfo(programa, argumentos);
             info.UseShellExecute = false;

@@ -100,9 +100,22 @@ namespace sincronizador_xml_nfe.Tests
             }
         }
 
-        [Fact]
-        public void SelecionarCertificadoPreencheComOEscolhidoECancelarMantem()
+        private static void EscolheNoSeletor(string subject)
         {
+            NaJanela("X509Certificate2UI", dialogo =>
+            {
+                foreach (ListViewItem item in Controle<ListView>(dialogo, "lista").Items)
+                {
+                    item.Selected = item.Text == subject;
+                }
+                Controle<Button>(dialogo, "btOK").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void SelecionarCertificadoPreencheComOEscolhidoCancelarMantemEVencidoLimpa()
+        {
+            string vencido = AmbienteTestes.Executa("bash", "\"" + AppDomain.CurrentDomain.BaseDirectory + "certificado_vencido.sh\"").StandardOutput.ReadToEnd().Trim();
             using (principal janela = new principal())
             {
                 janela.Show();
@@ -110,14 +123,7 @@ namespace sincronizador_xml_nfe.Tests
                 {
                     configuracoes.Show();
                     TextBox campo = Controle<TextBox>(configuracoes, "textCertificado");
-                    NaJanela("X509Certificate2UI", dialogo =>
-                    {
-                        foreach (ListViewItem item in Controle<ListView>(dialogo, "lista").Items)
-                        {
-                            item.Selected = item.Text == ambiente.subjectCertificado;
-                        }
-                        Controle<Button>(dialogo, "btOK").PerformClick();
-                    });
+                    EscolheNoSeletor(ambiente.subjectCertificado);
                     Controle<Button>(configuracoes, "btSelecionaCertificado").PerformClick();
                     Assert.Equal(ambiente.subjectCertificado, campo.Text);
 
@@ -125,6 +131,10 @@ namespace sincronizador_xml_nfe.Tests
                     NaJanela("X509Certificate2UI", dialogo => Controle<Button>(dialogo, "btCancelar").PerformClick());
                     Controle<Button>(configuracoes, "btSelecionaCertificado").PerformClick();
                     Assert.Equal("CN=Anterior", campo.Text);
+
+                    EscolheNoSeletor(vencido);
+                    Controle<Button>(configuracoes, "btSelecionaCertificado").PerformClick();
+                    Assert.Equal("", campo.Text);
                 }
             }
         }

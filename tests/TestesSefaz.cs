@@ -63,6 +63,37 @@ namespace sincronizador_xml_nfe.Tests
         }
 
         [Fact]
+        public void InutilizacaoDeFaixaEConsultaCadastroDoEmitente()
+        {
+            invocaServicosNFE consumir = new invocaServicosNFE();
+            X509Certificate2 certificado = consumir.selecioneCertificado(ambiente.subjectCertificado, 0);
+            const string id = "ID35260000000000027255001000000010000000020";
+            XmlDocument inutilizacao = new XmlDocument();
+            inutilizacao.LoadXml("<inutNFe versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infInut Id=\"" + id + "\"><tpAmb>1</tpAmb>"
+                + "<xServ>INUTILIZAR</xServ><cUF>35</cUF><ano>26</ano><CNPJ>00000000000272</CNPJ><mod>55</mod><serie>1</serie><nNFIni>10</nNFIni>"
+                + "<nNFFin>20</nNFFin><xJust>Numeracao pulada por falha do sistema</xJust></infInut></inutNFe>");
+            consumir.assinaXML(inutilizacao, id, certificado, "INUTILIZACAO");
+            XmlNode inutilizada = consumir.invocaServicoNFE(35, 1, ServicosNFE.NfeInutilizacao, inutilizacao, certificado, "4.00", 0, 0);
+            Assert.Equal("102", CStat(inutilizada));
+            Assert.Equal("20", ((XmlElement)inutilizada).GetElementsByTagName("nNFFin")[0].InnerText);
+            Assert.Equal("256", CStat(consumir.invocaServicoNFE(35, 1, ServicosNFE.NfeInutilizacao, inutilizacao, certificado, "4.00", 0, 0)));
+
+            consumir.invocaServicoNFE(35, 1, ServicosNFE.NfeRecepcao, new invocaServicosNFE().montaXMLEnviaLoteNFE(9,
+                TestesMensagens.Nfe("35261200000000000272550010000000031000000030", "00000000000272"), ServicosNFE.NfeRecepcao, "4.00"), certificado, "4.00", 0, 0);
+            XmlNode cadastro = consumir.invocaServicoNFE(35, 1, ServicosNFE.NfeConsultaCadastro, ConsultaCadastro("00000000000272"), certificado, "4.00", 0, 0);
+            Assert.Equal("111", CStat(cadastro));
+            Assert.Equal("123456789012", ((XmlElement)cadastro).GetElementsByTagName("infCad")[0]["IE"].InnerText);
+            Assert.Equal("259", CStat(consumir.invocaServicoNFE(35, 1, ServicosNFE.NfeConsultaCadastro, ConsultaCadastro("00000000000353"), certificado, "4.00", 0, 0)));
+        }
+
+        private static XmlDocument ConsultaCadastro(string cnpj)
+        {
+            XmlDocument consulta = new XmlDocument();
+            consulta.LoadXml("<ConsCad versao=\"2.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infCons><xServ>CONS-CAD</xServ><UF>SP</UF><CNPJ>" + cnpj + "</CNPJ></infCons></ConsCad>");
+            return consulta;
+        }
+
+        [Fact]
         public void ServicoDeOutraUFEAmbientePeloArquivoWSNFE()
         {
             invocaServicosNFE consumir = new invocaServicosNFE();

@@ -67,10 +67,24 @@ namespace sefaz
             { "MDFeRecepcaoEvento.asmx", new[] { "MDFeRecepcaoEvento", "mdfeRecepcaoEvento" } },
         };
 
-        // What was received: the keys of each receipt, the status of each key, the events.
+        // What was received: the keys of each receipt, the status of each key, the events, the
+        // emitters of the NF-es and the ranges of NF-e numbers voided (CNPJ, mod and serie; first; last).
         static readonly Dictionary<string, List<string>> lotes = new Dictionary<string, List<string>>();
         static readonly Dictionary<string, string> situacao = new Dictionary<string, string>();
         static readonly HashSet<string> eventos = new HashSet<string>();
+        static readonly List<XElement> emitentes = new List<XElement>();
+        static readonly List<Tuple<string, long, long>> inutilizadas = new List<Tuple<string, long, long>>();
+
+        // xMotivo of the CT-e and MDF-e replies, {0} being "CT-e" or "MDF-e".
+        static readonly Dictionary<string, string> motivos3 = new Dictionary<string, string>
+        {
+            { "100", "Autorizado o uso do {0}" },
+            { "101", "Cancelamento de {0} homologado" },
+            { "132", "Encerramento de {0} homologado" },
+            { "135", "Evento registrado e vinculado a {0}" },
+            { "217", "Rejeicao: {0} nao consta na base de dados da SEFAZ" },
+            { "631", "Rejeicao: Duplicidade de evento" },
+        };
         static long ultimoNumero = 350000000000000;
 
         static void Main(string[] args)
@@ -254,6 +268,7 @@ namespace sefaz
                         {
                             situacao[chave] = "100";
                         }
+                        emitentes.AddRange(mensagem.Descendants(nfe + "emit"));
                         return E(nfe, "retEnviNFe", new XAttribute("versao", "4.00"), E(nfe, "tpAmb", ambiente), E(nfe, "verAplic", verAplic),
                             E(nfe, "cStat", "103"), E(nfe, "xMotivo", "Lote recebido com sucesso"), E(nfe, "cUF", cUF), E(nfe, "dhRecbto", Agora()),
                             E(nfe, "infRec", E(nfe, "nRec", nRec), E(nfe, "tMed", "1")));
@@ -282,26 +297,69 @@ namespace sefaz
                     return E(nfe, "retEnvEvento", new XAttribute("versao", "1.00"), E(nfe, "idLote", Valor(mensagem, nfe, "idLote")), E(nfe, "tpAmb", ambiente),
                         E(nfe, "verAplic", verAplic), E(nfe, "cOrgao", cUF), E(nfe, "cStat", "128"), E(nfe, "xMotivo", "Lote de Evento Processado"),
                         mensagem.Descendants(nfe + "infEvento").Select(inf => RegistraEvento(inf, ambiente, cUF)).ToList());
+                case "inutNFe":
+                    {
+                        // 102 voids the range; 256 when it overlaps one already voided for the CNPJ, mod and serie.
+                        XElement infInut = mensagem.Element(nfe + "infInut");
+                        string serie = Valor(infInut, nfe, "CNPJ") + "/" + Valor(infInut, nfe, "mod") + "/" + Valor(infInut, nfe, "serie");
+                        long inicio = long.Parse(Valor(infInut, nfe, "nNFIni")), fim = long.Parse(Valor(infInut, nfe, "nNFFin"));
+                        bool inutilizada = inutilizadas.Any(f => f.Item1 == serie && f.Item2 <= fim && inicio <= f.Item3);
+                        if (!inutilizada)
+                        {
+                            inutilizadas.Add(Tuple.Create(serie, inicio, fim));
+                        }
+                        string[] ecoados = { "cUF", "ano", "CNPJ", "CPF", "mod", "serie", "nNFIni", "nNFFin" };
+                        return E(nfe, "retInutNFe", new XAttribute("versao", "4.00"), E(nfe, "infInut", E(nfe, "tpAmb", ambiente), E(nfe, "verAplic", verAplic),
+                            E(nfe, "cStat", inutilizada ? "256" : "102"),
+                            E(nfe, "xMotivo", inutilizada ? "Rejeicao: Uma NF-e da faixa ja esta inutilizada na Base de dados da SEFAZ" : "Inutilizacao de numero homologado"),
+                            infInut.Elements().Where(e => ecoados.Contains(e.Name.LocalName)).Select(e => E(nfe, e.Name.LocalName, e.Value)).ToList(),
+                            E(nfe, "dhRecbto", Agora()), inutilizada ? null : E(nfe, "nProt", Numero())));
+                    }
+                case "ConsCad":
+                    {
+                        // 111 with the emitter's record when an NF-e received came from that CNPJ, IE or CPF; 259 otherwise.
+                        XElement infCons = mensagem.Element(nfe + "infCons");
+                        XElement documento = infCons.Elements().First(e => e.Name.LocalName == "CNPJ" || e.Name.LocalName == "IE" || e.Name.LocalName == "CPF");
+                        XElement emit = emitentes.LastOrDefault(e => Valor(e, nfe, documento.Name.LocalName) == documento.Value);
+                        string uf = Valor(infCons, nfe, "UF");
+                        return E(nfe, "retConsCad", new XAttribute("versao", "2.00"), E(nfe, "infCons", E(nfe, "verAplic", verAplic),
+                            E(nfe, "cStat", emit == null ? "259" : "111"),
+                            E(nfe, "xMotivo", emit == null ? "Rejeicao: CNPJ da consulta nao cadastrado como contribuinte na UF" : "Consulta cadastro com uma ocorrencia"),
+                            E(nfe, "UF", uf), E(nfe, documento.Name.LocalName, documento.Value), E(nfe, "dhCons", Agora()), E(nfe, "cUF", cUF),
+                            emit == null ? null : E(nfe, "infCad", E(nfe, "IE", Valor(emit, nfe, "IE")), E(nfe, "CNPJ", Valor(emit, nfe, "CNPJ")), E(nfe, "UF", uf),
+                                E(nfe, "cSit", "1"), E(nfe, "xNome", Valor(emit, nfe, "xNome")))));
+                    }
             }
             throw new InvalidOperationException("Mensagem nao suportada: " + mensagem.Name.LocalName);
         }
 
         /// <summary>
-        /// CT-e and MDF-e 3.00: a lot (enviCTe, enviMDFe) gets 103 and a receipt; its query
-        /// (consReciCTe, consReciMDFe) 104 with one authorization a document, 106 for an unknown
-        /// receipt; 239 when the header's versaoDados differs from the message's versao.
+        /// CT-e and MDF-e 3.00: a lot (enviCTe, enviMDFe) gets 103 and a receipt, and its documents
+        /// are authorized; its query (consReciCTe, consReciMDFe) 104 with one authorization a
+        /// document, 106 for an unknown receipt. A document's query (consSitCTe, consSitMDFe) gives
+        /// its status: 100, 101 once cancelled, 132 once closed, 217 for an unknown key. An event
+        /// (eventoCTe, eventoMDFe) of a known key gets 135, 110111 cancelling it and 110112 closing
+        /// it; 631 when already registered, 217 for an unknown key. 239 when the header's
+        /// versaoDados differs from the message's versao.
         /// </summary>
         static XElement Responde3(XNamespace ns, string ambiente, XElement cabecalho, XElement mensagem)
         {
-            string documento = ns == cte ? "CTe" : "MDFe", infDocumento = ns == cte ? "infCte" : "infMDFe";
+            string documento = ns == cte ? "CTe" : "MDFe", infDocumento = ns == cte ? "infCte" : "infMDFe", nomeDocumento = ns == cte ? "CT-e" : "MDF-e";
             string tipo = mensagem.Name.LocalName;
-            string nomeRetorno = tipo == "envi" + documento ? (ns == cte ? "retEnviCte" : "retEnviMDFe") : tipo == "consReci" + documento ? "retConsReci" + documento : null;
-            if (nomeRetorno == null)
+            if (!new[] { "envi", "consReci", "consSit", "evento" }.Any(t => tipo == t + documento))
             {
                 throw new InvalidOperationException("Mensagem nao suportada: " + tipo);
             }
+            string nomeRetorno = tipo == "enviCTe" ? "retEnviCte" : "ret" + char.ToUpper(tipo[0]) + tipo.Substring(1);
             string cUF = Valor(cabecalho, cabecalho.Name.Namespace, "cUF");
-            XElement retorno = E(ns, nomeRetorno, new XAttribute("versao", "3.00"), E(ns, "tpAmb", ambiente));
+            XElement retorno = E(ns, nomeRetorno, new XAttribute("versao", "3.00"));
+            if (tipo == "evento" + documento)
+            {
+                // The reply of an event holds its data in infEvento.
+                retorno.Add(E(ns, "infEvento"));
+                retorno = retorno.Element(ns + "infEvento");
+            }
+            retorno.Add(E(ns, "tpAmb", ambiente));
             if (Valor(cabecalho, cabecalho.Name.Namespace, "versaoDados") != (string)mensagem.Attribute("versao"))
             {
                 retorno.Add(E(ns, "cUF", cUF), E(ns, "verAplic", verAplic), E(ns, "cStat", "239"), E(ns, "xMotivo", "Rejeicao: Cabecalho - Versao do arquivo XML nao suportada"));
@@ -310,8 +368,43 @@ namespace sefaz
             {
                 string nRec = Numero();
                 lotes[nRec] = mensagem.Descendants(ns + infDocumento).Select(i => ((string)i.Attribute("Id")).Substring(documento.Length)).ToList();
+                foreach (string chave in lotes[nRec])
+                {
+                    situacao[chave] = "100";
+                }
                 retorno.Add(E(ns, "cUF", cUF), E(ns, "verAplic", verAplic), E(ns, "cStat", "103"), E(ns, "xMotivo", "Lote recebido com sucesso"),
                     E(ns, "infRec", E(ns, "nRec", nRec), E(ns, "dhRecbto", Agora()), E(ns, "tMed", "1")));
+            }
+            else if (tipo == "consSit" + documento)
+            {
+                string chave = Valor(mensagem, ns, "ch" + documento), sit;
+                string cStat = situacao.TryGetValue(chave, out sit) ? sit : "217";
+                retorno.Add(E(ns, "verAplic", verAplic), E(ns, "cStat", cStat), E(ns, "xMotivo", string.Format(motivos3[cStat], nomeDocumento)), E(ns, "cUF", cUF));
+            }
+            else if (tipo == "evento" + documento)
+            {
+                string chave = Valor(mensagem, ns, "ch" + documento), tpEvento = Valor(mensagem, ns, "tpEvento"), nSeqEvento = Valor(mensagem, ns, "nSeqEvento");
+                string cStat, nProt = null;
+                if (!situacao.ContainsKey(chave))
+                {
+                    cStat = "217";
+                }
+                else if (!eventos.Add(chave + tpEvento + nSeqEvento))
+                {
+                    cStat = "631";
+                }
+                else
+                {
+                    cStat = "135";
+                    nProt = Numero();
+                    if (tpEvento == "110111" || tpEvento == "110112")
+                    {
+                        situacao[chave] = tpEvento == "110111" ? "101" : "132";
+                    }
+                }
+                retorno.Add(E(ns, "verAplic", verAplic), E(ns, "cOrgao", Valor(mensagem, ns, "cOrgao")), E(ns, "cStat", cStat),
+                    E(ns, "xMotivo", string.Format(motivos3[cStat], nomeDocumento)), E(ns, "ch" + documento, chave), E(ns, "tpEvento", tpEvento),
+                    E(ns, "nSeqEvento", nSeqEvento), E(ns, "dhRegEvento", Agora()), nProt == null ? null : E(ns, "nProt", nProt));
             }
             else
             {
@@ -323,7 +416,7 @@ namespace sefaz
                         E(ns, "tpAmb", ambiente), E(ns, "verAplic", verAplic), E(ns, "ch" + documento, chave), E(ns, "dhRecbto", Agora()),
                         E(ns, "nProt", Numero()), E(ns, "cStat", "100"), E(ns, "xMotivo", "Autorizado o uso do " + (ns == cte ? "CT-e" : "MDF-e"))))) : null);
             }
-            return retorno;
+            return retorno.Parent ?? retorno;
         }
 
         /// <summary>
