@@ -16,7 +16,7 @@ namespace sincronizador_xml_nfe.Tests
             certificado = new invocaServicosNFE().selecioneCertificado(ambiente.subjectCertificado, 0);
         }
 
-        private static XmlDocument Documento(string xml)
+        internal static XmlDocument Documento(string xml)
         {
             XmlDocument documento = new XmlDocument();
             documento.LoadXml(xml);

@@ -68,8 +68,7 @@ namespace sincronizador_xml_nfe.Tests
             invocaServicosNFE consumir = new invocaServicosNFE();
             X509Certificate2 certificado = consumir.selecioneCertificado(ambiente.subjectCertificado, 0);
             const string id = "ID35260000000000027255001000000010000000020";
-            XmlDocument inutilizacao = new XmlDocument();
-            inutilizacao.LoadXml("<inutNFe versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infInut Id=\"" + id + "\"><tpAmb>1</tpAmb>"
+            XmlDocument inutilizacao = TestesCteMdfe.Documento("<inutNFe versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infInut Id=\"" + id + "\"><tpAmb>1</tpAmb>"
                 + "<xServ>INUTILIZAR</xServ><cUF>35</cUF><ano>26</ano><CNPJ>00000000000272</CNPJ><mod>55</mod><serie>1</serie><nNFIni>10</nNFIni>"
                 + "<nNFFin>20</nNFFin><xJust>Numeracao pulada por falha do sistema</xJust></infInut></inutNFe>");
             consumir.assinaXML(inutilizacao, id, certificado, "INUTILIZACAO");
@@ -88,9 +87,7 @@ namespace sincronizador_xml_nfe.Tests
 
         private static XmlDocument ConsultaCadastro(string cnpj)
         {
-            XmlDocument consulta = new XmlDocument();
-            consulta.LoadXml("<ConsCad versao=\"2.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infCons><xServ>CONS-CAD</xServ><UF>SP</UF><CNPJ>" + cnpj + "</CNPJ></infCons></ConsCad>");
-            return consulta;
+            return TestesCteMdfe.Documento("<ConsCad versao=\"2.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infCons><xServ>CONS-CAD</xServ><UF>SP</UF><CNPJ>" + cnpj + "</CNPJ></infCons></ConsCad>");
         }
 
         [Fact]

@@ -225,6 +225,20 @@ namespace sefaz
             return (++ultimoNumero).ToString("000000000000000");
         }
 
+        /// <summary>
+        /// Keeps a lot's keys (each infXxx's Id less its prefix) under a new receipt and marks them authorized.
+        /// </summary>
+        static string GuardaLote(IEnumerable<XElement> documentos, string prefixoId)
+        {
+            string nRec = Numero();
+            lotes[nRec] = documentos.Select(i => ((string)i.Attribute("Id")).Substring(prefixoId.Length)).ToList();
+            foreach (string chave in lotes[nRec])
+            {
+                situacao[chave] = "100";
+            }
+            return nRec;
+        }
+
         static string Agora()
         {
             return DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
@@ -262,12 +276,7 @@ namespace sefaz
                     }
                 case "enviNFe":
                     {
-                        string nRec = Numero();
-                        lotes[nRec] = mensagem.Descendants(nfe + "infNFe").Select(i => ((string)i.Attribute("Id")).Substring(3)).ToList();
-                        foreach (string chave in lotes[nRec])
-                        {
-                            situacao[chave] = "100";
-                        }
+                        string nRec = GuardaLote(mensagem.Descendants(nfe + "infNFe"), "NFe");
                         emitentes.AddRange(mensagem.Descendants(nfe + "emit"));
                         return E(nfe, "retEnviNFe", new XAttribute("versao", "4.00"), E(nfe, "tpAmb", ambiente), E(nfe, "verAplic", verAplic),
                             E(nfe, "cStat", "103"), E(nfe, "xMotivo", "Lote recebido com sucesso"), E(nfe, "cUF", cUF), E(nfe, "dhRecbto", Agora()),
@@ -352,12 +361,12 @@ namespace sefaz
             }
             string nomeRetorno = tipo == "enviCTe" ? "retEnviCte" : "ret" + char.ToUpper(tipo[0]) + tipo.Substring(1);
             string cUF = Valor(cabecalho, cabecalho.Name.Namespace, "cUF");
-            XElement retorno = E(ns, nomeRetorno, new XAttribute("versao", "3.00"));
+            XElement resposta = E(ns, nomeRetorno, new XAttribute("versao", "3.00")), retorno = resposta;
             if (tipo == "evento" + documento)
             {
                 // The reply of an event holds its data in infEvento.
-                retorno.Add(E(ns, "infEvento"));
-                retorno = retorno.Element(ns + "infEvento");
+                retorno = E(ns, "infEvento");
+                resposta.Add(retorno);
             }
             retorno.Add(E(ns, "tpAmb", ambiente));
             if (Valor(cabecalho, cabecalho.Name.Namespace, "versaoDados") != (string)mensagem.Attribute("versao"))
@@ -366,12 +375,7 @@ namespace sefaz
             }
             else if (nomeRetorno.StartsWith("retEnvi"))
             {
-                string nRec = Numero();
-                lotes[nRec] = mensagem.Descendants(ns + infDocumento).Select(i => ((string)i.Attribute("Id")).Substring(documento.Length)).ToList();
-                foreach (string chave in lotes[nRec])
-                {
-                    situacao[chave] = "100";
-                }
+                string nRec = GuardaLote(mensagem.Descendants(ns + infDocumento), documento);
                 retorno.Add(E(ns, "cUF", cUF), E(ns, "verAplic", verAplic), E(ns, "cStat", "103"), E(ns, "xMotivo", "Lote recebido com sucesso"),
                     E(ns, "infRec", E(ns, "nRec", nRec), E(ns, "dhRecbto", Agora()), E(ns, "tMed", "1")));
             }
@@ -416,7 +420,7 @@ namespace sefaz
                         E(ns, "tpAmb", ambiente), E(ns, "verAplic", verAplic), E(ns, "ch" + documento, chave), E(ns, "dhRecbto", Agora()),
                         E(ns, "nProt", Numero()), E(ns, "cStat", "100"), E(ns, "xMotivo", "Autorizado o uso do " + (ns == cte ? "CT-e" : "MDF-e"))))) : null);
             }
-            return retorno.Parent ?? retorno;
+            return resposta;
         }
 
         /// <summary>
