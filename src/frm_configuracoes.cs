@@ -83,6 +83,7 @@ namespace sincronizador_xml_nfe
                     textCertificado.Text = "";
                 }
             }
+            store.Close();
         }
 
         private void btFechar_Click(object sender, EventArgs e)

@@ -17,33 +17,39 @@ namespace sincronizador_xml_nfe
             // duplicate requests.
             btConsultarStatusServico.Enabled = false;
 
-            // Needs the main form open; its certificate value picks the signing certificate.
-            var certificado = ((principal)Application.OpenForms["principal"]).certificado;
-            int UF = Convert.ToInt32("1");
-            XmlNode xRetorno;
-            invocaServicosNFE consumir = new invocaServicosNFE();
-            // The request and the call both use layout version "4.00", matching the form's label.
-            xRetorno = consumir.invocaServicoNFE(35, Convert.ToInt32("1"), ServicosNFE.NfeStatusServico, consumir.montaXMLConsultaStatusServico(Convert.ToInt32("1"), "35", TiposConsultaStatusServioNFE.STATUS, ServicosNFE.NfeStatusServico, "4.00"), consumir.selecioneCertificado(certificado, 0), "4.00", 0, 0);
-            XmlDocument retorno = new XmlDocument();
-            retorno.LoadXml(xRetorno.OuterXml);
-            // Only cStat 107 counts as in operation; any other status, or a reply without cStat,
-            // shows the raw XML.
-            if (retorno.GetElementsByTagName("cStat").Count > 0)
+            try
             {
-                if (retorno.GetElementsByTagName("cStat")[0].InnerText == "107")
+                // Needs the main form open; its certificate value picks the signing certificate.
+                var certificado = ((principal)Application.OpenForms["principal"]).certificado;
+                int UF = Convert.ToInt32("1");
+                XmlNode xRetorno;
+                invocaServicosNFE consumir = new invocaServicosNFE();
+                // The request and the call both use layout version "4.00", matching the form's label.
+                xRetorno = consumir.invocaServicoNFE(35, Convert.ToInt32("1"), ServicosNFE.NfeStatusServico, consumir.montaXMLConsultaStatusServico(Convert.ToInt32("1"), "35", TiposConsultaStatusServioNFE.STATUS, ServicosNFE.NfeStatusServico, "4.00"), consumir.selecioneCertificado(certificado, 0), "4.00", 0, 0);
+                XmlDocument retorno = new XmlDocument();
+                retorno.LoadXml(xRetorno.OuterXml);
+                // Only cStat 107 counts as in operation; any other status, or a reply without cStat,
+                // shows the raw XML.
+                if (retorno.GetElementsByTagName("cStat").Count > 0)
                 {
-                    MessageBox.Show("Serviço em Operação", "");
+                    if (retorno.GetElementsByTagName("cStat")[0].InnerText == "107")
+                    {
+                        MessageBox.Show("Serviço em Operação", "");
+                    }
+                    else
+                    {
+                        MessageBox.Show("[POSSIVEL ERRO] MENSAGEM DE RETORNO:\n\n\n XML DE RETORNO\n\n" + xRetorno.OuterXml);
+                    }
                 }
                 else
                 {
                     MessageBox.Show("[POSSIVEL ERRO] MENSAGEM DE RETORNO:\n\n\n XML DE RETORNO\n\n" + xRetorno.OuterXml);
                 }
             }
-            else
+            finally
             {
-                MessageBox.Show("[POSSIVEL ERRO] MENSAGEM DE RETORNO:\n\n\n XML DE RETORNO\n\n" + xRetorno.OuterXml);
+                btConsultarStatusServico.Enabled = true;
             }
-            btConsultarStatusServico.Enabled = true;
         }
 
         private void btFechar_Click(object sender, EventArgs e)

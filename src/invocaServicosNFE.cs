@@ -61,8 +61,8 @@ namespace sincronizador_xml_nfe
                 catch (Exception ex)
                 {
                     // Any failure, whether a missing config entry, a proxy error or a SOAP fault,
-                    // is reported to the caller only as a null return. The message built below is
-                    // assembled from the parameters and the sent XML.
+                    // is reported to the caller as a null return. The message built below from the
+                    // parameters and the sent XML is logged under the service's name.
                     xmlRetornoSEFAZ = null;
 
                     string parametros = "UF" + codigoUF.ToString() + "Ambiente " + ambiente.ToString() + "Serviço " + servico.ToString() + "Versão Schema " + versaoSchema.ToString();
@@ -78,6 +78,7 @@ namespace sincronizador_xml_nfe
                     mensagem += "<br><br>";
                     mensagem += StrXmlEnviado;
                     mensagem += "<br><br>";
+                    gravaRetornoSEFAZTXTLocal(mensagem, servico.ToString() + "-NFE");
                 }
             }
 
@@ -548,9 +549,8 @@ namespace sincronizador_xml_nfe
         }
 
         /// <summary>
-        /// Builds consReciNFe with tpAmb and nRec, then validates it. The field erro accumulates
-        /// across calls on this instance, so any earlier validation message also makes this return
-        /// null.
+        /// Builds consReciNFe with tpAmb and nRec, then validates it, and returns null if validation
+        /// left any error text.
         /// </summary>
         public XmlDocument montaXmlConsultaReciboNFEPrivate(int ambiente, string recibo, ServicosNFE servico, string versaoSchema)
         {
@@ -600,12 +600,12 @@ namespace sincronizador_xml_nfe
         }
 
         /// <summary>
-        /// Validates the text against one XSD and returns the accumulated error text. An empty
-        /// string means no schema message other than Signature-related ones has been seen on this
-        /// instance.
+        /// Validates the text against one XSD and returns its error text. An empty string means no
+        /// schema message other than Signature-related ones was seen.
         /// </summary>
         private string validaXmlSchemaPrivate(string xmlValidar, string nomeSchemaValida, string versaoSchema, ServicosNFE servico)
         {
+            erro = "";
             string caminhoSchemaValidacao = AppDomain.CurrentDomain.BaseDirectory + @"\" + @"Schemas_" + LocalPastaSchemasXSDValidacao(servico, versaoSchema) + @"\";
 
             XmlReaderSettings settings = new XmlReaderSettings();

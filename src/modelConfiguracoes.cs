@@ -40,8 +40,8 @@ namespace sincronizador_xml_nfe
                     // rewound or Load sees no content and throws.
                     stream.Position = 0;
                     xmlPrin.Load(stream);
-                    //cria o arquivo xml de configurações no diretório do sistema
-                    xmlPrin.Save(AppDomain.CurrentDomain.BaseDirectory + "configuracoes_sincronizador.xml");
+                    //cria o arquivo xml de configurações no caminho informado ao construtor
+                    xmlPrin.Save(strXmlConfig);
                     stream.Close();
                 }
                 retorno = 1;

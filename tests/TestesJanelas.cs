@@ -79,6 +79,19 @@ namespace sincronizador_xml_nfe.Tests
                 Assert.Contains("<idOrganizacao>12</idOrganizacao>", File.ReadAllText(arquivo));
                 Assert.Equal("CN=Nova", janela.certificado);
                 Assert.Equal("12", Controle<Label>(janela, "lblValorOrganizacao").Text);
+
+                string pasta = Path.Combine(Path.GetTempPath(), "configuracoes_outra_pasta") + Path.DirectorySeparatorChar;
+                Directory.CreateDirectory(pasta);
+                File.Copy(arquivo, pasta + "configuracoes_sincronizador.xml", true);
+                janela.caminhoBaseAPP = pasta;
+                NaJanela("frm_configuracoes", f =>
+                {
+                    Controle<TextBox>(f, "textIdOrganizacao").Text = "13";
+                    Controle<Button>(f, "btSalvar").PerformClick();
+                });
+                Controle<Button>(janela, "btConfiguracoes").PerformClick();
+                Assert.Equal("13", Controle<Label>(janela, "lblValorOrganizacao").Text);
+                Assert.Contains("<idOrganizacao>12</idOrganizacao>", File.ReadAllText(arquivo));
             }
         }
 

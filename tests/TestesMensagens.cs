@@ -59,12 +59,13 @@ namespace sincronizador_xml_nfe.Tests
         {
             string log = AppDomain.CurrentDomain.BaseDirectory + "LOG_ENVIA_LOTE_NFE_SEFAZ/000000000000042.txt";
             File.Delete(log);
-            XmlDocument lote = new invocaServicosNFE().montaXMLEnviaLoteNFE(42, Nfe(chave, "00000000000191"), ServicosNFE.NfeRecepcao, "4.00");
+            invocaServicosNFE consumir = new invocaServicosNFE();
+            Assert.Null(consumir.montaXMLEnviaLoteNFE(43, Nfe(chave, "191"), ServicosNFE.NfeRecepcao, "4.00"));
+
+            XmlDocument lote = consumir.montaXMLEnviaLoteNFE(42, Nfe(chave, "00000000000191"), ServicosNFE.NfeRecepcao, "4.00");
             Assert.Equal("enviNFe", lote.DocumentElement.Name);
             Assert.Equal("000000000000042", Texto(lote, "idLote"));
             Assert.Contains("<enviNFe", File.ReadAllText(log));
-
-            Assert.Null(new invocaServicosNFE().montaXMLEnviaLoteNFE(43, Nfe(chave, "191"), ServicosNFE.NfeRecepcao, "4.00"));
         }
 
         [Fact]
