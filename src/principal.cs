@@ -27,7 +27,7 @@ namespace sincronizador_xml_nfe
         }
 
         /// <summary>
-        /// Reads configuracoes_sincronizador.xml from the application folder and shows it.
+        /// Reads configuracoes_sincronizador.xml from caminhoBaseAPP and shows it.
         /// </summary>
         private void carregaConfiguracoesPrivate()
         {
