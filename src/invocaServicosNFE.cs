@@ -85,9 +85,9 @@ namespace sincronizador_xml_nfe
             return xmlRetornoSEFAZ;
         }
 
-        public string retornWSDL_NFE(string siglaUF, int ambiente, string metodo, string versaoSchema)
+        public string retornWSDL_NFE(string codigoUF, int ambiente, string metodo, string versaoSchema)
         {
-            return retornWSDL_NFEPrivate(siglaUF, ambiente, metodo, versaoSchema);
+            return retornWSDL_NFEPrivate(codigoUF, ambiente, metodo, versaoSchema);
         }
 
         private string retornWSDL_NFEPrivate(string codigoUF, int ambiente, string metodo, string versaoSchema)
@@ -301,25 +301,25 @@ namespace sincronizador_xml_nfe
         /// </summary>
         private string LocalPastaSchemasXSDValidacao(ServicosNFE servico, string versaoSchema)
         {
-            string varibaleVersion = string.Empty;
+            string versao = string.Empty;
 
             switch (servico)
             {
                 case ServicosNFE.RecepcaoEvento:
-                    varibaleVersion = "3.10";
+                    versao = "3.10";
                     break;
                 case ServicosNFE.ProcEventoCancelamento:
-                    varibaleVersion = "3.10";
+                    versao = "3.10";
                     break;
                 case ServicosNFE.ProcEventoCartaCorrecao:
-                    varibaleVersion = "3.10";
+                    versao = "3.10";
                     break;
                 default:
-                    varibaleVersion = "4.00";
+                    versao = "4.00";
                     break;
             }
 
-            return varibaleVersion;
+            return versao;
         }
 
         /// <summary>
@@ -552,7 +552,7 @@ namespace sincronizador_xml_nfe
         /// Builds consReciNFe with tpAmb and nRec, then validates it, and returns null if validation
         /// left any error text.
         /// </summary>
-        public XmlDocument montaXmlConsultaReciboNFEPrivate(int ambiente, string recibo, ServicosNFE servico, string versaoSchema)
+        private XmlDocument montaXmlConsultaReciboNFEPrivate(int ambiente, string recibo, ServicosNFE servico, string versaoSchema)
         {
             XmlDocument xmlConsNFE = new XmlDocument();
             XmlElement raiz = xmlConsNFE.CreateElement("consReciNFe");
@@ -687,12 +687,12 @@ namespace sincronizador_xml_nfe
             indSinc.InnerXml = "0";
             raiz.AppendChild(indSinc);
 
-            XmlDocument undocumentNfe = new XmlDocument();
+            XmlDocument documentoNfe = new XmlDocument();
             // nfeE must be well-formed XML with the NFe as its root. Otherwise LoadXml throws out
             // of this method, since there is no catch.
-            undocumentNfe.LoadXml(nfeE);
+            documentoNfe.LoadXml(nfeE);
 
-            XmlNode node = undocumentNfe.DocumentElement;
+            XmlNode node = documentoNfe.DocumentElement;
             raiz.AppendChild(raiz.OwnerDocument.ImportNode(node, true));
 
             XmlProcessingInstruction xmlDeclaration = null;
@@ -1571,9 +1571,9 @@ namespace sincronizador_xml_nfe
             idLote.InnerText = idMDFE.ToString("000000000000000");
 
             //Enviar Lote
-            XmlDocument undocument = new XmlDocument();
+            XmlDocument documentoMdfe = new XmlDocument();
             // This parse only checks that the input is well-formed; malformed input throws here.
-            undocument.LoadXml(mdfeEnviar.OuterXml);
+            documentoMdfe.LoadXml(mdfeEnviar.OuterXml);
 
             XmlNode node = xmlEnvioLoteMDFE.DocumentElement;
             node.InnerXml = mdfeEnviar.InnerXml;
