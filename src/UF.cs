@@ -34,14 +34,14 @@ namespace sincronizador_xml_nfe
 
             UF objuf = new UF();
             objuf.SiglaUF = "SP";
-            objuf.CodigoUFIBGE = Convert.ToInt32("35");
+            objuf.CodigoUFIBGE = 35;
             objuf.WsSefaz = "SP";
             itens.Add(objuf);
 
 
             UF objRj = new UF();
             objRj.SiglaUF = "RJ";
-            objRj.CodigoUFIBGE = Convert.ToInt32("33");
+            objRj.CodigoUFIBGE = 33;
             objRj.WsSefaz = "SVRS";
             itens.Add(objRj);
 

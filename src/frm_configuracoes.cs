@@ -35,8 +35,7 @@ namespace sincronizador_xml_nfe
             int result = conf.atualizaXml(par);
             if (result > 0)
             {
-                principal index1 = (principal)Application.OpenForms["principal"];
-                index1.carregaConfiguracoes();
+                index.carregaConfiguracoes();
                 this.Close();
             }
             else
@@ -52,8 +51,6 @@ namespace sincronizador_xml_nfe
             store.Open(OpenFlags.OpenExistingOnly);
 
             X509Certificate2Collection colecao = store.Certificates;
-
-            X509Certificate2Collection collection1 = colecao.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
 
             // Only certificates allowing digital signature are offered; expiry is checked after
             // the choice.

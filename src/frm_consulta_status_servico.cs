@@ -21,11 +21,10 @@ namespace sincronizador_xml_nfe
             {
                 // Needs the main form open; its certificate value picks the signing certificate.
                 var certificado = ((principal)Application.OpenForms["principal"]).certificado;
-                int UF = Convert.ToInt32("1");
                 XmlNode xRetorno;
                 invocaServicosNFE consumir = new invocaServicosNFE();
                 // The request and the call both use layout version "4.00", matching the form's label.
-                xRetorno = consumir.invocaServicoNFE(35, Convert.ToInt32("1"), ServicosNFE.NfeStatusServico, consumir.montaXMLConsultaStatusServico(Convert.ToInt32("1"), "35", TiposConsultaStatusServioNFE.STATUS, ServicosNFE.NfeStatusServico, "4.00"), consumir.selecioneCertificado(certificado, 0), "4.00", 0, 0);
+                xRetorno = consumir.invocaServicoNFE(35, 1, ServicosNFE.NfeStatusServico, consumir.montaXMLConsultaStatusServico(1, "35", TiposConsultaStatusServioNFE.STATUS, ServicosNFE.NfeStatusServico, "4.00"), consumir.selecioneCertificado(certificado, 0), "4.00", 0, 0);
                 XmlDocument retorno = new XmlDocument();
                 retorno.LoadXml(xRetorno.OuterXml);
                 // Only cStat 107 counts as in operation; any other status, or a reply without cStat,

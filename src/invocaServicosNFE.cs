@@ -34,14 +34,13 @@ namespace sincronizador_xml_nfe
                     invocaServicosNFE Classe = new invocaServicosNFE();
 
                     //RETORNA AMBIENTE DO SEFAZ WS NFe e NFCe
-                    string urlWS = Classe.retornWSDL_NFE(codigoUF.ToString(), ambiente, Classe.StrServicoNFE(servico).ToString(), versaoSchema);
+                    string urlWS = Classe.retornWSDL_NFE(codigoUF.ToString(), ambiente, Classe.StrServicoNFE(servico), versaoSchema);
 
-                    List<UF> listUF = new List<UF>();
                     UF clUF = new UF();
 
                     // listaUF(0, codigoUF) must return at least one entry. Otherwise listUF[0]
                     // throws, and the catch turns that into a null result.
-                    listUF = clUF.listaUF(0, codigoUF);
+                    List<UF> listUF = clUF.listaUF(0, codigoUF);
 
                     // The WSDL path is built from the application folder, the UF's WsSefaz folder,
                     // the schema version folder and the file name read from the WSNFE config. For
@@ -65,7 +64,7 @@ namespace sincronizador_xml_nfe
                     // parameters and the sent XML is logged under the service's name.
                     xmlRetornoSEFAZ = null;
 
-                    string parametros = "UF" + codigoUF.ToString() + "Ambiente " + ambiente.ToString() + "Serviço " + servico.ToString() + "Versão Schema " + versaoSchema.ToString();
+                    string parametros = "UF" + codigoUF.ToString() + "Ambiente " + ambiente.ToString() + "Serviço " + servico.ToString() + "Versão Schema " + versaoSchema;
                     string StrXmlEnviado = xmlEnviar.InnerXml;
 
                     string mensagem = "Parametros";
@@ -431,11 +430,7 @@ namespace sincronizador_xml_nfe
                 {
                     foreach (XmlElement list in lists)
                     {
-                        XmlElement xmlElement;
-
-                        xmlElement = list;
-
-                        SignedXml signedXml = new SignedXml(xmlElement);
+                        SignedXml signedXml = new SignedXml(list);
                         signedXml.SigningKey = certificado.PrivateKey;
 
                         // The reference "#" + uri must equal the Id attribute of the element being
@@ -501,9 +496,7 @@ namespace sincronizador_xml_nfe
             {
                 store.Open(OpenFlags.ReadOnly);
 
-                X509Certificate2Collection certColl = new X509Certificate2Collection();
-
-                certColl = store.Certificates;
+                X509Certificate2Collection certColl = store.Certificates;
 
                 foreach (X509Certificate2 cert in certColl)
                 {
@@ -574,8 +567,7 @@ namespace sincronizador_xml_nfe
             nRec.InnerText = recibo;
             raiz.AppendChild(nRec);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlConsNFE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlConsNFE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             // The declaration is inserted as a processing instruction before the root, so InnerXml
             // passed to validation starts with it.
             xmlConsNFE.PreserveWhitespace = false;
@@ -639,8 +631,6 @@ namespace sincronizador_xml_nfe
         /// </summary>
         private void validationCallBack(object sender, ValidationEventArgs e)
         {
-            int indexOf = e.Message.IndexOf("Signature", 0);
-
             if ((e.Message.IndexOf("Signature", 0) < 0))
             {
                 erro += e.Message;
@@ -670,7 +660,7 @@ namespace sincronizador_xml_nfe
             raiz.Attributes.Append(xmlns);
 
             XmlAttribute versao = xmlEnvioLoteNFE.CreateAttribute("versao");
-            versao.InnerText = VersaoServico(servico, versaoSchema).ToString();
+            versao.InnerText = VersaoServico(servico, versaoSchema);
             raiz.Attributes.Append(versao);
 
             xmlEnvioLoteNFE.AppendChild(raiz);
@@ -695,8 +685,7 @@ namespace sincronizador_xml_nfe
             XmlNode node = documentoNfe.DocumentElement;
             raiz.AppendChild(raiz.OwnerDocument.ImportNode(node, true));
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlEnvioLoteNFE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlEnvioLoteNFE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlEnvioLoteNFE.PreserveWhitespace = false;
             xmlEnvioLoteNFE.InsertBefore(xmlDeclaration, raiz);
 
@@ -707,7 +696,7 @@ namespace sincronizador_xml_nfe
             {
                 // The log is written before the validation result is checked, so rejected lots are
                 // also kept. The file name is the padded idLote.
-                gravaEnvioLoteSEFAZTXT(xmlEnvioLoteNFE.OuterXml.ToString(), nLote.InnerText.ToString());
+                gravaEnvioLoteSEFAZTXT(xmlEnvioLoteNFE.OuterXml, nLote.InnerText);
             }
 
             if (!string.IsNullOrEmpty(erro))
@@ -836,8 +825,7 @@ namespace sincronizador_xml_nfe
             xServ.InnerText = serv;
             raiz.AppendChild(xServ);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlConsStatusNFeDest.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlConsStatusNFeDest.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlConsStatusNFeDest.PreserveWhitespace = false;
             xmlConsStatusNFeDest.InsertBefore(xmlDeclaration, raiz);
 
@@ -864,7 +852,7 @@ namespace sincronizador_xml_nfe
             XmlElement raiz = xmlConsNFeSitu.CreateElement("consSitNFe");
             XmlAttribute versao = xmlConsNFeSitu.CreateAttribute("versao");
 
-            versao.InnerText = VersaoServico(servico, versaoSchema).ToString();
+            versao.InnerText = VersaoServico(servico, versaoSchema);
             raiz.Attributes.Append(versao);
 
             xmlConsNFeSitu.AppendChild(raiz);
@@ -885,8 +873,7 @@ namespace sincronizador_xml_nfe
             chNFe.InnerText = chave;
             raiz.AppendChild(chNFe);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlConsNFeSitu.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlConsNFeSitu.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlConsNFeSitu.PreserveWhitespace = false;
             xmlConsNFeSitu.InsertBefore(xmlDeclaration, raiz);
 
@@ -1124,7 +1111,7 @@ namespace sincronizador_xml_nfe
 
                     XmlNode nodeAssinado;
 
-                    nodeAssinado = assinaXML(xmlAssinar, strId.ToString(), certificado, "CANCELAMENTO");
+                    nodeAssinado = assinaXML(xmlAssinar, strId, certificado, "CANCELAMENTO");
                     // RemoveAll also clears the attributes, so versaoEvento and xmlns2 are
                     // appended back before the signed content.
                     retorno.GetElementsByTagName("evento")[0].RemoveAll();
@@ -1313,10 +1300,9 @@ namespace sincronizador_xml_nfe
                     string namespaceWS = "";
                     string wsURLMetodo = "";
 
-                    List<UF> listUF = new List<UF>();
                     UF clUF = new UF();
 
-                    listUF = clUF.listaUF(0, codigoUF);
+                    List<UF> listUF = clUF.listaUF(0, codigoUF);
 
                     // An unknown action leaves only the application folder as the path and empty
                     // class and method names, so the proxy call fails and the catch returns null.
@@ -1361,7 +1347,6 @@ namespace sincronizador_xml_nfe
 
                     }
 
-                    invocaServicosNFE Classe = new invocaServicosNFE();
                     WebServiceProxy wp = new WebServiceProxy(urlWS);
 
                     // Cria o objeto do webservice
@@ -1426,10 +1411,9 @@ namespace sincronizador_xml_nfe
                     string urlWS = AppDomain.CurrentDomain.BaseDirectory;
                     string namespaceWS = "";
                     string wsURLMetodo = "";
-                    List<UF> listUF = new List<UF>();
                     UF clUF = new UF();
 
-                    listUF = clUF.listaUF(0, codigoUF);
+                    List<UF> listUF = clUF.listaUF(0, codigoUF);
 
                     switch (acaoRealizar)
                     {
@@ -1465,7 +1449,6 @@ namespace sincronizador_xml_nfe
 
                     }
 
-                    invocaServicosNFE Classe = new invocaServicosNFE();
                     WebServiceProxy wp = new WebServiceProxy(urlWS);
 
                     // Cria o objeto do webservice
@@ -1532,8 +1515,7 @@ namespace sincronizador_xml_nfe
             CTeEnviar.InnerXml = cteEnviar.LastChild.InnerXml;
             raiz.AppendChild(CTeEnviar);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlEnvioLoteCTE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlEnvioLoteCTE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlEnvioLoteCTE.PreserveWhitespace = false;
             xmlEnvioLoteCTE.InsertBefore(xmlDeclaration, raiz);
 
@@ -1581,8 +1563,7 @@ namespace sincronizador_xml_nfe
             // copied content.
             node.InsertBefore(idLote, node.FirstChild);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlEnvioLoteMDFE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlEnvioLoteMDFE.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlEnvioLoteMDFE.PreserveWhitespace = false;
             xmlEnvioLoteMDFE.InsertBefore(xmlDeclaration, raiz);
 
@@ -1624,8 +1605,7 @@ namespace sincronizador_xml_nfe
             nRec.InnerText = recibo;
             raiz.AppendChild(nRec);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlConsReciCTe.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlConsReciCTe.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlConsReciCTe.PreserveWhitespace = false;
             xmlConsReciCTe.InsertBefore(xmlDeclaration, raiz);
 
@@ -1667,8 +1647,7 @@ namespace sincronizador_xml_nfe
             nRec.InnerText = recibo;
             raiz.AppendChild(nRec);
 
-            XmlProcessingInstruction xmlDeclaration = null;
-            xmlDeclaration = xmlConsReciMDFe.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
+            XmlProcessingInstruction xmlDeclaration = xmlConsReciMDFe.CreateProcessingInstruction("xml", "version=\"1.0\" encoding=\"UTF-8\"");
             xmlConsReciMDFe.PreserveWhitespace = false;
             xmlConsReciMDFe.InsertBefore(xmlDeclaration, raiz);
 
